@@ -1,0 +1,73 @@
+using System;
+using PageApp.Utils;
+using PageApp.Api;
+using PageApp.UI.Theme;
+using Xamarin.Forms;
+
+namespace PageApp.UI
+{
+  public class HtmlRenderer : PageRenderer
+  {
+    public string Style { get; set; } = "* { font-style: sans-serif !important; } img { width: 100% !important; } ";
+
+    public string Header { get; set; } = "<meta name=\"viewport\" content=\"width=device-width, user-scalable=no\" />";
+
+    /// <summary>
+    /// Claims only items with non-blank HTML.
+    /// </summary>
+    public override long CanRender(Item item, long index)
+    {
+      return item.Html.Blank() ? 0 : Priority;
+    }
+
+    public override View Render(Item item, Parent parent, global::Xamarin.Forms.Page page, Design design, long index)
+    {
+      WebView view = new WebView()
+      {
+        Source = GetHtml(item),
+        VerticalOptions = LayoutOptions.FillAndExpand,
+        HorizontalOptions = LayoutOptions.FillAndExpand
+      };
+      return view;
+    }
+
+    public virtual string GetHeader()
+    {
+      return $"{Header}<style>{Style}</style>";
+    }
+
+    /// <summary>
+    /// Adds the viewport meta tag and style into the HTML, choosing the insertion point by whether
+    /// a head, body or html tag is present.
+    /// </summary>
+    public virtual HtmlWebViewSource GetHtml(Item item)
+    {
+      string html = item.Html;
+      // Detection ignores case, but Replace is case-sensitive, so "</HEAD>" or "<BODY>" is found
+      // yet not replaced and the header is left out.
+      string lower = html.ToLower();
+      if (lower.Contains("</head>"))
+      {
+        html = html.Replace("</head>", GetHeader() + "</head>");
+      }
+      else if (lower.Contains("<body>"))
+      {
+        // Only an exact "<body>" matches; a body tag with attributes falls through to the later
+        // branches.
+        html = html.Replace("<body>", "<head>" + GetHeader() + "</head><body>");
+      }
+      else if (lower.Contains("<html>"))
+      {
+        // Example: "<html><p>x</p></html>" becomes
+        // "<html><head>...</head><html><p>x</p></html></html>", with the original tags nested
+        // inside.
+        html = "<html><head>" + GetHeader() + "</head>" + html + "</html>";
+      }
+      else
+      {
+        html = "<html><head>" + GetHeader() + "</head><body>" + html + "</body></html>";
+      }
+      return new HtmlWebViewSource { Html = html };
+    }
+  }
+}

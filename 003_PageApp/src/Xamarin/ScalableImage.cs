@@ -1,0 +1,12 @@
+namespace PageApp.Xamarin
+{
+	/// <summary>
+	/// Has no members. It holds no state or behaviour.
+	/// </summary>
+	public class ScalableImage
+	{
+		public ScalableImage()
+		{
+		}
+	}
+}
