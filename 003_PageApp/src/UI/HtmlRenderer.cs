@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using PageApp.Utils;
 using PageApp.Api;
 using PageApp.UI.Theme;
@@ -43,25 +44,18 @@ namespace PageApp.UI
     public virtual HtmlWebViewSource GetHtml(Item item)
     {
       string html = item.Html;
-      // Detection ignores case, but Replace is case-sensitive, so "</HEAD>" or "<BODY>" is found
-      // yet not replaced and the header is left out.
       string lower = html.ToLower();
       if (lower.Contains("</head>"))
       {
-        html = html.Replace("</head>", GetHeader() + "</head>");
+        html = Regex.Replace(html, "</head>", tag => GetHeader() + tag.Value, RegexOptions.IgnoreCase);
       }
-      else if (lower.Contains("<body>"))
+      else if (lower.Contains("<body"))
       {
-        // Only an exact "<body>" matches; a body tag with attributes falls through to the later
-        // branches.
-        html = html.Replace("<body>", "<head>" + GetHeader() + "</head><body>");
+        html = Regex.Replace(html, "<body", tag => "<head>" + GetHeader() + "</head>" + tag.Value, RegexOptions.IgnoreCase);
       }
-      else if (lower.Contains("<html>"))
+      else if (lower.Contains("<html"))
       {
-        // Example: "<html><p>x</p></html>" becomes
-        // "<html><head>...</head><html><p>x</p></html></html>", with the original tags nested
-        // inside.
-        html = "<html><head>" + GetHeader() + "</head>" + html + "</html>";
+        html = Regex.Replace(html, "<html[^>]*>", tag => tag.Value + "<head>" + GetHeader() + "</head>", RegexOptions.IgnoreCase);
       }
       else
       {

@@ -8,8 +8,6 @@ using PageApp.UI.Theme;
 using PageApp.Xamarin;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Google.Apis.YouTube.v3;
-using Google.Apis.Services;
 using Newtonsoft.Json.Linq;
 
 namespace PageApp.UI
@@ -188,9 +186,7 @@ namespace PageApp.UI
           }.SetFont(design.TitleFont);
           vertical.Children.Add(title);
         }
-        // This row is gated on the cell flags, while its children check the page flags, so the row
-        // can be added and stay empty.
-        if (design.CheckCell(Display, 4) || design.CheckCell(Display, 8))
+        if (design.CheckPage(Display, 4) || design.CheckPage(Display, 8))
         {
           StackLayout horizontal = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand };
           vertical.Children.Add(horizontal);

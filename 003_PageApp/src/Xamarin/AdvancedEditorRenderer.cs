@@ -6,6 +6,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Editor), typeof(PageApp.Xamarin.AdvancedEditorRenderer))]
+
 namespace PageApp.Xamarin
 {
 	internal class AdvancedEditorRenderer : global::Xamarin.Forms.Platform.Android.EditorRenderer

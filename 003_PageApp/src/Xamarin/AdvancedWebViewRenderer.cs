@@ -12,6 +12,8 @@ using Java.Interop;
 using Java.Lang;
 using static Android.Renderscripts.ScriptGroup;
 
+[assembly: ExportRenderer(typeof(PageApp.Xamarin.AdvancedWebView), typeof(PageApp.Xamarin.AdvancedWebViewRenderer))]
+
 namespace PageApp.Xamarin
 { 
 	/// <summary>
@@ -27,12 +29,12 @@ namespace PageApp.Xamarin
 		/// </summary>
 		public static string JSBRIDGE = typeof(AdvancedWebViewBridge).Name;
 
-		// Handler for Javasript Click Events
-		private class ClickDetectingWebViewClient : WebViewClient
+		// Handler for Javasript Click Events; as a FormsWebViewClient it keeps raising Navigating
+		private class ClickDetectingWebViewClient : FormsWebViewClient
 		{
 			private readonly AdvancedWebViewRenderer _renderer;
 
-			public ClickDetectingWebViewClient(AdvancedWebViewRenderer renderer)
+			public ClickDetectingWebViewClient(AdvancedWebViewRenderer renderer) : base(renderer)
 			{
 				_renderer = renderer;
 			}
