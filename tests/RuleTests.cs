@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using AndroidHost;
 using Newtonsoft.Json.Linq;
@@ -98,7 +99,7 @@ namespace Tests
     }
 
     [Fact]
-    public void PlatformUtilsAnswerForAndroid()
+    public async Task PlatformUtilsAnswerForAndroid()
     {
       PlatformUtilsInterface utils = PlatformUtilsInterface.Instance;
       Assert.Equal("Lato.ttf#Lato", utils.GetFont("Lato.ttf"));
@@ -112,7 +113,7 @@ namespace Tests
       string library = utils.GetLibraryFolder();
       Assert.Equal(Path.Combine(utils.GetDocumentsFolder(), "Library"), library);
       File.WriteAllText(Path.Combine(library, "note.txt"), "kept");
-      using StreamReader reader = new StreamReader(utils.OpenFile("Library/note.txt").Result);
+      using StreamReader reader = new StreamReader(await utils.OpenFile("Library/note.txt"));
       Assert.Equal("kept", reader.ReadToEnd());
     }
 
@@ -142,7 +143,7 @@ namespace Tests
       PullToRefreshViewModel model = new PullToRefreshViewModel();
       model.RefreshCommand.Execute(null);
       Assert.True(model.IsBusy);
-      for (DateTime end = DateTime.Now.AddSeconds(10); model.IsBusy && DateTime.Now < end; Task.Delay(50).Wait())
+      for (DateTime end = DateTime.Now.AddSeconds(10); model.IsBusy && DateTime.Now < end; Thread.Sleep(50))
         AndroidPlatformServices.RunPending();
       Assert.Equal(100, model.Items.Count);
     }
