@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using PageApp.Api;
 using PageApp.UI.Theme;
@@ -30,7 +31,7 @@ namespace PageApp.UI
     public abstract View Render(Item item, Parent parent, Page page, Design design, long index);
 
     /// <summary>The renderer with the highest CanRender; a tie goes to the one registered first.</summary>
-    public static T Best<T>(System.Collections.Generic.IEnumerable<T> renderers, Item item, long index) where T : Renderer =>
+    public static T Best<T>(IEnumerable<T> renderers, Item item, long index) where T : Renderer =>
       renderers.OrderByDescending(renderer => renderer.CanRender(item, index)).First();
   }
 

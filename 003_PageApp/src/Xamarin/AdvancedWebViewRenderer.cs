@@ -29,7 +29,7 @@ namespace PageApp.Xamarin
 		/// </summary>
 		public static string JSBRIDGE = typeof(AdvancedWebViewBridge).Name;
 
-		// Handler for Javasript Click Events; as a FormsWebViewClient it keeps raising Navigating
+		// Handler for Javasript Click Events
 		private class ClickDetectingWebViewClient : FormsWebViewClient
 		{
 			private readonly AdvancedWebViewRenderer _renderer;
