@@ -105,6 +105,7 @@ namespace Tests
         "Thousands of chess puzzles rated for your level. Puzzles: https://gambit.example.com/puzzles\n", phone.Run("tap Chess"));
       string web = phone.Run("tap gambit.example.com");
       Assert.Contains("webview: loaded https://gambit.example.com/puzzles as Mozilla/5.0 (Linux; Android) PageApp\n== https://gambit.example.com/puzzles\n", web);
+      Assert.Null(((AdvancedWebViewRenderer)phone.Renderers.Single(each => each.Key is AdvancedWebView).Value).GetWebView().Background);
       phone.Run("back");
       Assert.Contains("== Games\n", phone.Run("tap Games"));
     }

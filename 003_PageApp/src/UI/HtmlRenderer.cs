@@ -9,7 +9,7 @@ namespace PageApp.UI
 {
   public class HtmlRenderer : PageRenderer
   {
-    public string Style { get; set; } = "* { font-style: sans-serif !important; } img { width: 100% !important; } ";
+    public string Style { get; set; } = "* { font-family: sans-serif !important; } img { width: 100% !important; } ";
 
     public string Header { get; set; } = "<meta name=\"viewport\" content=\"width=device-width, user-scalable=no\" />";
 

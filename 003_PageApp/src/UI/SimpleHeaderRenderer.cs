@@ -39,6 +39,7 @@ namespace PageApp.UI
         Source = new HtmlWebViewSource { Html = HtmlUtils.Wrap(embed, design.BodyBackgroundColor.ToHex()) },
         BackgroundColor = Color.Transparent,
         AllowScroll = false,
+        TransparentBackround = true,
         Mode = WebViewMode
       };
       webview.WebViewClicked += (sender, e) =>
@@ -88,6 +89,7 @@ namespace PageApp.UI
         Source = url,
         BackgroundColor = Color.Transparent,
         AllowScroll = false,
+        TransparentBackround = true,
         Mode = WebViewMode,
         Original = url
       };

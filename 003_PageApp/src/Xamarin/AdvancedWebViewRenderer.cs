@@ -107,7 +107,8 @@ namespace PageApp.Xamarin
 				if(Control != null && Element != null && Element.GetType() == typeof(AdvancedWebView))
 				{
 					InvalidateScrollState();
-					TransparentBackround();
+					if (((AdvancedWebView)Element).TransparentBackround)
+						TransparentBackround();
 				}
 
 			}
@@ -154,7 +155,8 @@ namespace PageApp.Xamarin
 			var element = (AdvancedWebView)Element;
 
 			// With scrolling off, scrollbars are hidden and drag moves are swallowed in
-			// HandleScrollTouch. The horizontal scrollbar is hidden in both branches.
+			// HandleScrollTouch. With it on, AllowHorizontalScroll shows the horizontal scrollbar.
+			Control.Touch -= HandleScrollTouch;
 			if (element.AllowScroll == false)
 			{
 				Control.VerticalScrollBarEnabled = false;
@@ -163,7 +165,7 @@ namespace PageApp.Xamarin
 			}
 			else
 			{
-				Control.HorizontalScrollBarEnabled = false;
+				Control.HorizontalScrollBarEnabled = element.AllowHorizontalScroll;
 			}
 		}
 
