@@ -23,13 +23,12 @@ namespace PageApp.UI
 
     public override View Render(Item item, Parent parent, global::Xamarin.Forms.Page page, Design design, long index)
     {
-      WebView view = new WebView()
+      return new WebView()
       {
         Source = GetHtml(item),
         VerticalOptions = LayoutOptions.FillAndExpand,
         HorizontalOptions = LayoutOptions.FillAndExpand
       };
-      return view;
     }
 
     public virtual string GetHeader()

@@ -232,15 +232,13 @@ namespace PageApp.UI
           vertical.Children.Add(horizontal);
           if (design.CheckPage(Display, 16))
           {
-            double rating = item.Rating;
-            View star = rating.LabelStar(design);
+            View star = item.Rating.LabelStar(design);
             star.HorizontalOptions = LayoutOptions.Start;
             horizontal.Children.Add(star);
           }
           if (design.CheckPage(Display, 32))
           {
-            string price = item.FormattedPrice;
-            global::Xamarin.Forms.Label label = price.LabelBody(design);
+            global::Xamarin.Forms.Label label = item.FormattedPrice.LabelBody(design);
             label.HorizontalTextAlignment = global::Xamarin.Forms.TextAlignment.End;
             label.HorizontalOptions = LayoutOptions.EndAndExpand;
             horizontal.Children.Add(label);
@@ -248,17 +246,17 @@ namespace PageApp.UI
         }
         if (design.CheckPage(Display, 2))
         {
-          global::Xamarin.Forms.Label title = ((global::Xamarin.Forms.Label)new LabelComponent(this, design) { Parent = parent }.CreateView()).SetFont(design.BodyFont);
+          global::Xamarin.Forms.Label body = ((global::Xamarin.Forms.Label)new LabelComponent(this, design) { Parent = parent }.CreateView()).SetFont(design.BodyFont);
           // Only the value 1 renders the body as HTML; any other value shows it as plain text.
           if (GetHyperlink(design) == 1)
           {
-            (title as AdvancedLabel).HtmlText = item.Body;
+            (body as AdvancedLabel).HtmlText = item.Body;
           }
           else
           {
-            (title as AdvancedLabel).Text = item.Body;
+            (body as AdvancedLabel).Text = item.Body;
           }
-          vertical.Children.Add(title);
+          vertical.Children.Add(body);
         }
         return new CellComponent(this, design)
         {

@@ -17,14 +17,13 @@ namespace PageApp.UI
 
     public override View Render(Item item, Parent parent, global::Xamarin.Forms.Page page, Design design, long index)
     {
-      AdvancedWebView webview = new AdvancedWebView
+      return new AdvancedWebView
       {
         Source = item.Link + PageApp.WebViewSuffix,
         VerticalOptions = LayoutOptions.FillAndExpand,
         HorizontalOptions = LayoutOptions.FillAndExpand,
         UserAgent = PageApp.UserAgent
       };
-      return webview;
     }
   }
 }

@@ -271,8 +271,6 @@ namespace PageApp.Xamarin
 
 			foreach (System.Text.RegularExpressions.Match match in matches)
 			{
-				string value = match.Value;
-
 				// The text before each link is added even when empty, so n links always give 2n+1
 				// sections. "a <a href="x">b</a> c" gives "a ", then "b" linked to "x", then " c".
 				sections.Add(new StringSection { Text = rawText.Substring(lastIndex, match.Index - lastIndex) });

@@ -11,14 +11,12 @@ namespace PageApp.Xamarin
         {
             var url = await PageApp.LoadImage(ApiUrl);
 
-            UriImageSource result = new UriImageSource()
+            return new UriImageSource()
             {
                 Uri = new Uri(url),
                 CachingEnabled = PageApp.ImageCache > 0,
                 CacheValidity = new TimeSpan(PageApp.ImageCache, 0, 0, 0)
             };
-
-            return result;
         }
     }
 }
